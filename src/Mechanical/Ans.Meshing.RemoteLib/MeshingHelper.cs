@@ -1777,7 +1777,7 @@ namespace Ans.Meshing.RemoteLib
             });
         }
 
-        private static void ConvertToCreateParameterArgs(DSAppObj.IAnsCreateParameterEventArgs item, CreateParameterArgs createParamArgs)
+        internal static void ConvertToCreateParameterArgs(DSAppObj.IAnsCreateParameterEventArgs item, CreateParameterArgs createParamArgs)
         {
             createParamArgs.access = (SimulationParameterAccess)item.Access;
             createParamArgs.folderDSId = item.FolderDSId;
