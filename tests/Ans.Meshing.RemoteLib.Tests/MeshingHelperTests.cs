@@ -287,7 +287,7 @@ namespace Ans.Meshing.RemoteLib.Tests
         }
 
         [Fact]
-        public void ExportDB_CopiesTheDatabaseWithTheKeptEnvironmentsParameters_NullOnFailure()
+        public void ExportDB_CopiesTheDatabaseWithTheKeptEnvironmentsParameters_LastErrorOnFailure()
         {
             _wb.Mechanical.Parameters.Add(new AnsCreateParameterEventArgs { ParamId = "P1", FolderDSId = 5 });
             _wb.Mechanical.Parameters.Add(new AnsCreateParameterEventArgs { ParamId = "P2", FolderDSId = 6 });
@@ -299,7 +299,7 @@ namespace Ans.Meshing.RemoteLib.Tests
                 EnvironmentIdToKeep = 5,
                 CleanImportedLoads = true
             };
-            Assert.Null(_helper.ExportDB(exportDBArgs));
+            Assert.Equal("No database is open.", Assert.Throws<Exception>(() => _helper.ExportDB(exportDBArgs)).Message);
 
             _helper.SaveDSDB(Path.Combine(_directory, "model.mechdb"));
             WB2ExportDBResult result = _helper.ExportDB(exportDBArgs);

@@ -678,6 +678,7 @@ namespace Ans.Meshing.RemoteLib
                 DSWBUtils.AnsUIWorkItemQueue uiQueue = new DSWBUtils.AnsUIWorkItemQueue();
                 uiQueue.QueueUIWorkItem(uiWorkItem, null, true);
                 uiWorkItem.RemoveCFncPtr(delegatePtr);
+                GC.KeepAlive(hndrDelegate);
             }
         }
 
@@ -1626,7 +1627,7 @@ namespace Ans.Meshing.RemoteLib
                     
                     return result;
                 }
-                catch (Exception)
+                catch (Exception e) when (!(e is System.Runtime.InteropServices.COMException))
                 {
                     return null;    
                 }
@@ -1681,7 +1682,7 @@ namespace Ans.Meshing.RemoteLib
 
                     return parameterValues;
                 }
-                catch (Exception)
+                catch (Exception e) when (!(e is System.Runtime.InteropServices.COMException))
                 {
                     return null;
                 }
