@@ -12,7 +12,7 @@ namespace Ansys.Common.Interop.DSWBApplet
     public interface IDSAppObject
     {
         object Script { get; }
-        IDSGUIState GUIState { get; }
+        object GUIState { get; }
         AnsDelegate OnProcessingStateStarted { get; }
         AnsDelegate OnProcessingStateFinished { get; }
         bool AllObjectsLicensed { get; }
@@ -35,7 +35,7 @@ namespace Ansys.Common.Interop.DSWBApplet
         /// </summary>
         public bool Modified { get; set; }
 
-        public IDSGUIState GUIState
+        public object GUIState
         {
             get { return _guiState; }
         }

@@ -34,7 +34,9 @@ namespace Ansys.Common.Interop.AnsysWB
         {
             _mechanical = new SimulationWB2API(_application);
             _application.Script = new MechanicalScript(_mechanical);
-            _appletList.Applet["DSApplet"] = new DSApplet(_application, _mechanical);
+            var applet = new DSApplet(_application, _mechanical);
+            _appletList.Applet["DSApplet"] = applet;
+            _appletList.WBApplet["DSApplet"] = applet;
             _session.GenericDataMap["SimulationUIHandler"] = new SimulationUIMgr(_mechanical);
         }
 
@@ -83,16 +85,17 @@ namespace Ansys.Common.Interop.AnsysWB
     /// </summary>
     public class WBAppletList
     {
-        private readonly Dictionary<string, IWBApplet> _applet = new Dictionary<string, IWBApplet>();
+        private readonly Dictionary<string, object> _applet = new Dictionary<string, object>();
+        private readonly Dictionary<string, IWBApplet> _wbApplet = new Dictionary<string, IWBApplet>();
 
-        public Dictionary<string, IWBApplet> Applet
+        public Dictionary<string, object> Applet
         {
             get { return _applet; }
         }
 
         public Dictionary<string, IWBApplet> WBApplet
         {
-            get { return _applet; }
+            get { return _wbApplet; }
         }
     }
 
@@ -190,14 +193,14 @@ namespace Ansys.Common.Interop.DSGUIState
     /// </summary>
     public interface IDSGUIState
     {
-        IWBGUIDriver GUIDriver { get; }
+        object GUIDriver { get; }
     }
 
     public class DSGUIState : IDSGUIState
     {
         private readonly WBGUIDriver.WBGUIDriver _guiDriver = new WBGUIDriver.WBGUIDriver();
 
-        public IWBGUIDriver GUIDriver
+        public object GUIDriver
         {
             get { return _guiDriver; }
         }

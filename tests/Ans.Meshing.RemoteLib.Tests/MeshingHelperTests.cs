@@ -10,6 +10,7 @@ using Ansys.Common.Interop.AnsCoreObjects;
 using Ansys.Common.Interop.AnsCoreUtils;
 using Ansys.Common.Interop.AnsStdObjects;
 using Ansys.Common.Interop.AnsysWB;
+using Ansys.Common.Interop.DSGUIState;
 using Ansys.Common.Interop.DSObjects;
 using Ansys.Common.Interop.DSPartMgr;
 using Ansys.Common.Interop.DSWBApplet;
@@ -48,7 +49,7 @@ namespace Ans.Meshing.RemoteLib.Tests
 
         private MenuListener MenuListener
         {
-            get { return _wb.Application.GUIState.GUIDriver.MenuListener; }
+            get { return ((IWBGUIDriver)((IDSGUIState)_wb.Application.GUIState).GUIDriver).MenuListener; }
         }
 
         private string NewFile(string name)
@@ -60,8 +61,7 @@ namespace Ans.Meshing.RemoteLib.Tests
 
         private int AttachGeometry(string fileName, int prototypeId)
         {
-            bool breakAssoc;
-            return _helper.AttachToGeometry("CAD", fileName, prototypeId, true, null, out breakAssoc);
+            return _helper.AttachToGeometry("CAD", fileName, prototypeId, true, null, out _);
         }
 
         /// <summary>
@@ -330,7 +330,7 @@ namespace Ans.Meshing.RemoteLib.Tests
                         var list = new AnsVARIANTColl();
                         list.Add(index >= 24 && index <= 26
                             ? new AnsCreateParameterEventArgs { ParamId = value(system, index) }
-                            : (object)value(system, index));
+                            : value(system, index));
                         list.Add(index == 27 ? null : string.Empty);
                         systems.Add(list);
                     }
