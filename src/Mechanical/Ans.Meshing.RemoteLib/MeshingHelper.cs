@@ -649,7 +649,7 @@ namespace Ans.Meshing.RemoteLib
         public int OnAfterCommand(object sender, object args)
         {
             _isMechanicalEditorBusy = false;
-            return (int)DSAppObj.DSCmdOutcome.Succeeded; ;
+            return (int)DSAppObj.DSCmdOutcome.Succeeded;
         }
 
         #endregion
@@ -1251,38 +1251,36 @@ namespace Ans.Meshing.RemoteLib
 
                 for (uint i = 1; i <= searchLoads.Count; i += ValuesPerData)
                 {
-                    var index = i;
+                    var modelPlugInPaths = ToStringList(searchLoads[i + 21]);
+                    var loadContexts = ToStringList(searchLoads[i + 22]);
+                    var contactRegions = ToStringList(searchLoads[i + 23]);
+                    var parameterList = ToCreateParameterArgsList(searchLoads[i + 24]);
+                    var overideParameters = ToCreateParameterArgsList(searchLoads[i + 25]);
+                    var residualVectorParameters = ToCreateParameterArgsList(searchLoads[i + 26]);
+                    var parameterValues = ToObjectList(searchLoads[i + 27]);
+                    var enclosureRegionsList = ToStringList(searchLoads[i + 28]);
 
-                    var modelPlugInPaths = ToStringList(searchLoads[index + 21]);
-                    var loadContexts = ToStringList(searchLoads[index + 22]);
-                    var contactRegions = ToStringList(searchLoads[index + 23]);
-                    var parameterList = ToCreateParameterArgsList(searchLoads[index + 24]);
-                    var overideParameters = ToCreateParameterArgsList(searchLoads[index + 25]);
-                    var residualVectorParameters = ToCreateParameterArgsList(searchLoads[index + 26]);
-                    var parameterValues = ToObjectList(searchLoads[index + 27]);
-                    var enclosureRegionsList = ToStringList(searchLoads[index + 28]);
-
-                    var modelPlugInName = searchLoads[index + 0] as string;
-                    var userPath = searchLoads[index + 1] as string;
-                    var runProgram = searchLoads[index + 2] as string;
-                    var runArgument = searchLoads[index + 3] as string;
-                    var inputFileName = searchLoads[index + 4] as string;
-                    var inputFormat = searchLoads[index + 5] as string;
-                    var outputFileName = searchLoads[index + 6] as string;
-                    var outputFormat = searchLoads[index + 7] as string;
-                    var materialFileName = searchLoads[index + 8] as string;
-                    var materialFormat = searchLoads[index + 9] as string;
-                    var activeScriptFileName = searchLoads[index + 10] as string;
-                    var activeArgumentFileName = searchLoads[index + 11] as string;
-                    var dxImportType = searchLoads[index + 12] as string;
-                    var dxImportFormat = searchLoads[index + 13] as string;
-                    var contactRegionsFileName = searchLoads[index + 14] as string;
-                    var contactRegionsFormat = searchLoads[index + 15] as string;
-                    var enclosureStructure = (bool)searchLoads[index + 16];
-                    var bodyInteractionScope = searchLoads[index + 17] as string;
-                    var residualVectorFileName = searchLoads[index + 18] as string;
-                    var residualVectorsFormat = searchLoads[index + 19] as string;
-                    var residualVectorsEnabled = (bool)searchLoads[index + 20];
+                    var modelPlugInName = searchLoads[i + 0] as string;
+                    var userPath = searchLoads[i + 1] as string;
+                    var runProgram = searchLoads[i + 2] as string;
+                    var runArgument = searchLoads[i + 3] as string;
+                    var inputFileName = searchLoads[i + 4] as string;
+                    var inputFormat = searchLoads[i + 5] as string;
+                    var outputFileName = searchLoads[i + 6] as string;
+                    var outputFormat = searchLoads[i + 7] as string;
+                    var materialFileName = searchLoads[i + 8] as string;
+                    var materialFormat = searchLoads[i + 9] as string;
+                    var activeScriptFileName = searchLoads[i + 10] as string;
+                    var activeArgumentFileName = searchLoads[i + 11] as string;
+                    var dxImportType = searchLoads[i + 12] as string;
+                    var dxImportFormat = searchLoads[i + 13] as string;
+                    var contactRegionsFileName = searchLoads[i + 14] as string;
+                    var contactRegionsFormat = searchLoads[i + 15] as string;
+                    var enclosureStructure = (bool)searchLoads[i + 16];
+                    var bodyInteractionScope = searchLoads[i + 17] as string;
+                    var residualVectorFileName = searchLoads[i + 18] as string;
+                    var residualVectorsFormat = searchLoads[i + 19] as string;
+                    var residualVectorsEnabled = (bool)searchLoads[i + 20];
 
                     //
                     // Add the data to the return volume
@@ -1613,16 +1611,14 @@ namespace Ans.Meshing.RemoteLib
                     AnsCore.IAnsVARIANTColl parameterArgsList = exportDBResult.CreateParameterArgsCollection as AnsCore.IAnsVARIANTColl;
                     for (uint i = 1; i <= parameterArgsList.Count; ++i)
                     {
-                        object item = parameterArgsList[i];
+                        DSAppObj.IAnsCreateParameterEventArgs item =
+                            parameterArgsList[i] as DSAppObj.IAnsCreateParameterEventArgs;
 
-                        DSAppObj.IAnsCreateParameterEventArgs trueItem =
-                            item as DSAppObj.IAnsCreateParameterEventArgs;
+                        var createParamArgs = new CreateParameterArgs();
 
-                        var iParam = new CreateParameterArgs();
-
-                        ConvertToCreateParameterArgs(trueItem, iParam);
+                        ConvertToCreateParameterArgs(item, createParamArgs);
                         
-                        result.ListCreateParameterArgs.Add(iParam);
+                        result.ListCreateParameterArgs.Add(createParamArgs);
                     } 
                     
                     return result;
@@ -1671,13 +1667,12 @@ namespace Ans.Meshing.RemoteLib
                     var parameterValues = new List<CreateParameterArgs>();
                     for (uint i = 1; i <= createParameterEventArgsList.Count; ++i)
                     {
-                        var item = createParameterEventArgsList[i];
-                        var trueItem = item as DSAppObj.IAnsCreateParameterEventArgs;
-                        var iParam = new CreateParameterArgs();
+                        var item = createParameterEventArgsList[i] as DSAppObj.IAnsCreateParameterEventArgs;
+                        var createParamArgs = new CreateParameterArgs();
 
-                        ConvertToCreateParameterArgs(trueItem, iParam);
+                        ConvertToCreateParameterArgs(item, createParamArgs);
                         
-                        parameterValues.Add(iParam);
+                        parameterValues.Add(createParamArgs);
                     }
 
                     return parameterValues;
